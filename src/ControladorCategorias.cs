@@ -263,10 +263,10 @@ public class ControladorCategorias : MonoBehaviour {
 		}
 
 		// The container's starting position is the lowest scroll limit. topY lets the last block
-		// rise up to referenciaBottom.
+		// rise up to referenciaBottom, measured from that starting position.
 		bottomY = contenedorMovible.transform.position.y;
 		float temp = padre.position.y - referenciaBottom.transform.position.y;
-		topY = altoContenedorCategorias - temp;
+		topY = bottomY + altoContenedorCategorias - temp;
 
 	}
 

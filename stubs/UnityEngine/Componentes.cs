@@ -44,11 +44,11 @@ namespace UnityEngine {
 	}
 
 	public class Collider2D : Behaviour {
-		// Caja propia; sin ella se usa la del renderizador del objeto.
+		// Caja propia; sin ella se usa la del sprite del objeto.
 		public Vector2 size;
 
 		internal Bounds Caja () {
-			if (size.x == 0 && size.y == 0) return GetComponent<Renderer> ()?.bounds ?? new Bounds (transform.position, Vector3.zero);
+			if (size.x == 0 && size.y == 0) return GetComponent<SpriteRenderer> ()?.bounds ?? new Bounds (transform.position, Vector3.zero);
 			Vector3 escala = transform.lossyScale;
 			return new Bounds (transform.position, new Vector3 (Math.Abs (size.x * escala.x), Math.Abs (size.y * escala.y), 0));
 		}

@@ -5,6 +5,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo ("example")]
+[assembly: InternalsVisibleTo ("Pruebas")]
 
 namespace UnityEngine {
 
