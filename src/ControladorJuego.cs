@@ -428,6 +428,7 @@ public class ControladorJuego : MonoBehaviour {
 
 		// Restamos puntaje por respuesta incorrecta
 		GameManager.puntaje -= int.Parse (GameManager.puntajePregunta);
+		GameManager.puntaje = Mathf.Clamp (GameManager.puntaje, 0, 1000000);
 	
 		// Reseteamos el bonus
 		ControladorBonus.contador = 0;
