@@ -94,7 +94,7 @@ public class PruebasMenus : Escena {
 		Esperar (0.5f);
 		Assert.Equal (0, GameManager.musica);
 		Assert.Equal (0, PlayerPrefs.GetInt ("musica"));
-		Assert.True (items[0].transform.parent.FindChild ("IconoItem/CruzItem").gameObject.activeSelf);
+		Assert.True (items[0].transform.parent.FindChild ("IconoItem/CruzItem").gameObject.activeInHierarchy);
 		Assert.False (musica.isPlaying);
 		Tocar (items[0]);
 		Esperar (0.5f);

@@ -157,9 +157,8 @@ namespace UnityEngine {
 	}
 
 	public class ParticleSystem : Component {
-		public bool isPlaying { get; private set; }
-		public void Play () => isPlaying = true;
-		public void Stop () => isPlaying = false;
+		public void Play () { }
+		public void Stop () { }
 	}
 
 	/// <summary>Texto de pantalla: su posición del mundo se lee en unidades de la vista (0..1).</summary>

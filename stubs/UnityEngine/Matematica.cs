@@ -9,7 +9,6 @@ namespace UnityEngine {
 		public static Vector2 zero => new Vector2 (0, 0);
 		public static implicit operator Vector3 (Vector2 v) => new Vector3 (v.x, v.y, 0);
 		public static implicit operator Vector2 (Vector3 v) => new Vector2 (v.x, v.y);
-		public override string ToString () => $"({x:0.##}, {y:0.##})";
 	}
 
 	public struct Vector3 {
@@ -28,7 +27,6 @@ namespace UnityEngine {
 		// Producto y cociente componente a componente (escalas); dividir por 0 da 0.
 		internal static Vector3 Escalar (Vector3 a, Vector3 b) => new Vector3 (a.x * b.x, a.y * b.y, a.z * b.z);
 		internal static Vector3 Dividir (Vector3 a, Vector3 b) => new Vector3 (b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z);
-		public override string ToString () => $"({x:0.##}, {y:0.##}, {z:0.##})";
 	}
 
 	public struct Quaternion {
@@ -40,7 +38,6 @@ namespace UnityEngine {
 		public Color (float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 		public Color (float r, float g, float b) : this (r, g, b, 1) { }
 		public static Color white => new Color (1, 1, 1, 1);
-		public override string ToString () => $"({r:0.##}, {g:0.##}, {b:0.##}, {a:0.##})";
 	}
 
 	public struct Rect {
@@ -64,10 +61,8 @@ namespace UnityEngine {
 	}
 
 	public static class Random {
-		static System.Random generador = new System.Random ();
-		public static void InitState (int semilla) { generador = new System.Random (semilla); }
+		static readonly System.Random generador = new System.Random ();
 		// El máximo entero queda fuera, como en el motor.
 		public static int Range (int min, int max) => max <= min ? min : generador.Next (min, max);
-		public static float Range (float min, float max) => min + (float)generador.NextDouble () * (max - min);
 	}
 }

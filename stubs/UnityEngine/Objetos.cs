@@ -27,7 +27,6 @@ namespace UnityEngine {
 		public static bool operator != (Object a, Object b) => !(a == b);
 		public override bool Equals (object o) => o is Object x ? this == x : o == null && EsNulo (this);
 		public override int GetHashCode () => orden;
-		public override string ToString () => name;
 
 		public static Object Instantiate (Object original) => Motor.Clonar (original, null);
 		public static Object Instantiate (Object original, Vector3 posicion, Quaternion rotacion) => Motor.Clonar (original, posicion);
@@ -58,7 +57,6 @@ namespace UnityEngine {
 			if (enEscena) Motor.escena.Add (this);
 		}
 
-		public bool activeSelf => activoPropio;
 		public bool activeInHierarchy => enEscena && activoPropio && (transform.padre == null || transform.padre.gameObject.activeInHierarchy);
 
 		public void SetActive (bool valor) {
@@ -252,9 +250,7 @@ namespace UnityEngine {
 		}
 	}
 
-	public class UnityException : Exception {
-		public UnityException (string mensaje) : base (mensaje) { }
-	}
+	public class UnityException : Exception { }
 
 	[AttributeUsage (AttributeTargets.Field)]
 	public class HideInInspector : Attribute { }
