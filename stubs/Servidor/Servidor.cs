@@ -74,13 +74,12 @@ public class Servidor : IDisposable {
 		contexto.Response.OutputStream.Write (cuerpo);
 	}
 
-	// Un archivo de la carpeta, solo por su nombre (sin subir de carpeta).
+	// Un archivo de la carpeta, por su nombre.
 	string Archivo (string ruta, string prefijo, string carpeta) {
 		int i = ruta.LastIndexOf (prefijo);
 		if (i < 0) return null;
-		string nombre = Uri.UnescapeDataString (ruta.Substring (i + prefijo.Length));
-		string archivo = Path.Combine (datos, carpeta, nombre);
-		return nombre != "" && nombre == Path.GetFileName (nombre) && File.Exists (archivo) ? archivo : null;
+		string archivo = Path.Combine (datos, carpeta, Path.GetFileName (Uri.UnescapeDataString (ruta.Substring (i + prefijo.Length))));
+		return File.Exists (archivo) ? archivo : null;
 	}
 
 	// Preguntas de la categoría aún no jugadas, hasta la cantidad pedida; si faltan, completa con
