@@ -263,7 +263,7 @@ public class ControladorCategorias : MonoBehaviour {
 		}
 
 		// The container's starting position is the lowest scroll limit. topY lets the last block
-		// rise up to referenciaBottom, measured from that starting position.
+		// rise up to referenciaBottom.
 		bottomY = contenedorMovible.transform.position.y;
 		float temp = padre.position.y - referenciaBottom.transform.position.y;
 		topY = bottomY + altoContenedorCategorias - temp;
