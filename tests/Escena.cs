@@ -17,7 +17,7 @@ public abstract class Escena : IDisposable {
 	protected static readonly Servidor servidor = new Servidor ();
 	static readonly (FieldInfo, object)[] iniciales = typeof (GameManager).Assembly.GetTypes ()
 		.SelectMany (t => t.GetFields (BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-		.Where (f => !f.IsLiteral && !f.IsInitOnly).Select (f => (f, f.GetValue (null) is Array a ? a.Clone () : f.GetValue (null))).ToArray ();
+		.Where (f => !f.IsLiteral && !f.IsInitOnly).Select (f => (f, f.GetValue (null))).ToArray ();
 	readonly StringWriter salida = new StringWriter ();
 	readonly TextWriter consola = Console.Out;
 

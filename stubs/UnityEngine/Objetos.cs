@@ -164,7 +164,7 @@ namespace UnityEngine {
 	}
 
 	public class Coroutine {
-		[NonSerialized] internal Stack<IEnumerator> pila = new Stack<IEnumerator> ();
+		internal Stack<IEnumerator> pila = new Stack<IEnumerator> ();
 		internal float esperaHasta;
 		internal WWW descarga;
 		internal int cuadroInicio;
