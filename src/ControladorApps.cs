@@ -14,6 +14,7 @@ public class ControladorApps : MonoBehaviour {
 	float posicionContenedorApps;
 	float velocidadBloqueApps;
 	float ultimaPosicion;
+	GameObject enlace;
 
 	GameObject fondoNegro;
 
@@ -60,9 +61,8 @@ public class ControladorApps : MonoBehaviour {
 
 				RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(touch.position), Vector3.zero);
 
-				if (hit.collider && hit.collider.tag == "BloqueApp") {
-					StartCoroutine(boton(hit.collider.gameObject));
-				}
+				// La app se abre al soltar el dedo (Ended), no al apoyarlo, para que un arrastre no la abra.
+				enlace = hit.collider ? hit.collider.gameObject : null;
 				
 				// The drag is measured from where the finger first landed and where the container
 				// was then. Each Moved frame sets an absolute position, so errors from earlier
@@ -87,6 +87,16 @@ public class ControladorApps : MonoBehaviour {
 					velocidadBloqueApps = ultimaPosicion - transform.position.y;
 				}
 
+			}else if(touch.phase == TouchPhase.Ended){
+
+				RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(touch.position), Vector3.zero);
+				float posicionUltimoTouch = Camera.main.ScreenToWorldPoint(touch.position).y;
+
+				// Como en ControladorCategorias: el mismo bloque y el dedo a menos de 0.5 de donde se apoyó.
+				if (hit.collider && hit.collider.gameObject == enlace && hit.collider.tag == "BloqueApp"
+				    && posicionUltimoTouch <= posicionPrimerTouch + 0.5f && posicionUltimoTouch >= posicionPrimerTouch - 0.5f) {
+					StartCoroutine(boton(hit.collider.gameObject));
+				}
 			}
 
 		}else if(velocidadBloqueApps != 0){

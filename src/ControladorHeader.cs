@@ -20,7 +20,7 @@ public class ControladorHeader : MonoBehaviour {
 	public GameObject contador;
 	/// <summary>
 	/// Static so ControladorJuego can reset it when a question loads; it is seconds left as a
-	/// float, shown truncated.
+	/// float, shown rounded up.
 	/// </summary>
 	public static float contadorActual;
 
@@ -65,7 +65,7 @@ public class ControladorHeader : MonoBehaviour {
 			// Descontamos al contador el tiempo entre frames (para tener precisión)
 			contadorActual -= Time.deltaTime;
 			// Mostramos el número sin decimales
-			int x = Mathf.Clamp ((int)contadorActual, 0, GameManager.tiempoRespuesta);
+			int x = Mathf.Clamp (Mathf.CeilToInt (contadorActual), 0, GameManager.tiempoRespuesta);
 			contador.GetComponent<GUIText>().text = x.ToString();
 
 			// Si se terminó el tiempo, avisamos al módulo de juego

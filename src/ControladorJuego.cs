@@ -654,7 +654,7 @@ public class ControladorJuego : MonoBehaviour {
 
 	// Corrutina para la opción de ayuda
 	public IEnumerator crearAyuda () {
-		GameObject eliminar = new GameObject ();
+		GameObject eliminar = null;
 		// Obtenemos las respuestas presentes
 		GameObject[] bloques = GameObject.FindGameObjectsWithTag ("BloqueRespuesta");	// 4 respuestas
 		// With more than one block, a random wrong block is removed; the array is sized for

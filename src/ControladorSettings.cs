@@ -36,10 +36,10 @@ public class ControladorSettings : MonoBehaviour {
 				pantallaSettings=GameObject.FindGameObjectWithTag("PopupSettings");
 				GameManager.popup = true;
 				if ( pantallaSettings == null ) {
-					// Dividing the speed and multiplying the wait by Time.timeScale keeps the
-					// press at real-time length when the game is slowed. A timeScale of 0 makes
+					// Setting the speed to 1 / Time.timeScale and multiplying the wait by it keeps
+					// the press at real-time length when the game is slowed. A timeScale of 0 makes
 					// both steps degenerate.
-					o.GetComponent<Animation>()["boton"].speed/=Time.timeScale;
+					o.GetComponent<Animation>()["boton"].speed=1/Time.timeScale;
 					o.GetComponent<Animation>().Play("boton");
 
 					yield return new WaitForSeconds(o.GetComponent<Animation>()["boton"].length*Time.timeScale);

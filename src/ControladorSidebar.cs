@@ -41,9 +41,7 @@ public class ControladorSidebar : MonoBehaviour {
 			Detecta el toque del boton menu del celular
 		*/
 		void Update () {
-				// GetKey is true on every frame the key is held, so holding it can start several
-				// toggles in a row once each slide ends.
-				if (Input.GetKey (KeyCode.Menu)) {
+				if (Input.GetKeyDown (KeyCode.Menu)) {
 						switchSidebar ();
 				}
 				if (Input.touchCount == 1) {//solo detecta un toque a la vez

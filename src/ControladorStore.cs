@@ -68,7 +68,7 @@ public class ControladorStore : MonoBehaviour {
 				// as video rewards, show up right away.
 				setearSaldo ();
 				//detecta el boton de back del celular
-				if (Input.GetKey (KeyCode.Escape)) {
+				if (Input.GetKeyDown (KeyCode.Escape)) {
 						StartCoroutine ("cerrarStore");
 				}
 				if (Input.touchCount == 1) {//solo detecta un toque a la vez
@@ -99,7 +99,7 @@ public class ControladorStore : MonoBehaviour {
 				botonApretado = true;
 
 				if ( o.GetComponent<Animation>() ) {
-					o.GetComponent<Animation>()["boton"].speed/=Time.timeScale;
+					o.GetComponent<Animation>()["boton"].speed=1/Time.timeScale;
 					o.GetComponent<Animation>().Play("boton");
 
 					yield return new WaitForSeconds(o.GetComponent<Animation>()["boton"].length*Time.timeScale);

@@ -26,13 +26,16 @@ public class RecuperarDatos : MonoBehaviour {
 	void Update() {
 		if (check) {
 			// Either a failed request or 60 seconds since startTime shows the error prefab, stops
-			// every download and drops all cached lists so they are fetched again.
+			// every download, clears the loading state and drops all cached lists so they are
+			// fetched again.
 			if (Time.time > startTime + timeout || error) {
 				//timeOut
 				Instantiate(Resources.Load("Error"), new Vector3(ControladorCamara.POSICION_ACTUAL,-2,0), Quaternion.identity);
 				check = false;
 				error = false;
 				StopAllCoroutines();
+				Destroy (cargandoObjeto);
+				GameManager.cargando = false;
 				categorias = null;
 				preguntas = null;
 				apps = null;
@@ -114,8 +117,8 @@ public class RecuperarDatos : MonoBehaviour {
 			print (www.text);
 			print ("Error!!!");
 			error = true;
-			// On error the coroutine continues to the end, leaving cargando cleared and
-			// comenzarJuego unsent.
+			// On error Update stops this coroutine and clears cargando; comenzarJuego stays
+			// unsent.
 			yield return null;
 		} else {
 			IDictionary posts = (IDictionary)mMiniJSON.mJson.Deserialize (www.text);

@@ -191,6 +191,17 @@ public class PruebasJuego : Escena {
 		Assert.True (GameManager.clickHabilitado);
 		Assert.NotNull (Objeto ("CartelAccion"));
 		Assert.Equal ("(1)", Objeto ("cantidadAyudas").GetComponent<TextMesh> ().text);
+
+		// Atrás apretado dos cuadros y un cuadro lento: la tienda se cierra una sola vez
+		Esperar (0.5f);
+		Tocar (Objeto ("BannerStore"));
+		EsperarHasta (() => Objeto ("Store(Clone)") != null);
+		Cuadros (1, null, KeyCode.Escape);
+		Cuadros (1, null, KeyCode.Escape);
+		Motor.Paso (0.5f);
+		Cuadros (1);
+		Assert.Null (Objeto ("Store(Clone)"));
+		Assert.NotNull (Objeto ("CartelAccion"));
 	}
 
 	[Fact]

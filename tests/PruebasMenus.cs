@@ -139,6 +139,10 @@ public class PruebasMenus : Escena {
 		Esperar (1);
 		Assert.Equal (2.2f - 1.3f, apps.position.y, 3);
 
+		// Un arrastre que empieza sobre un bloque no abre su app
+		Arrastrar (Pixel (bloques[0]), -200);
+		Esperar (2);
+		Assert.DoesNotContain ("[url]", Salida);
 		Tocar (bloques[1]);
 		Esperar (0.5f);
 		Assert.Contains ("[url] https://example.com/apps/ritmo", Salida);
@@ -192,6 +196,16 @@ public class PruebasMenus : Escena {
 		Tocar (Etiquetados ("CerrarError")[0]);
 		EsperarHasta (() => CamaraX == 0 && Objeto ("Error(Clone)") == null);
 		Assert.NotNull (Objeto ("Presentacion"));
+
+		// Falla el pedido de preguntas: el error también deja de cargar
+		GameManager.urlWebServer = servidor.Url;
+		Tocar (Objeto ("BotonJugar"));
+		EsperarHasta (() => Etiquetados ("BloqueCategoria").Length == 3 && !GameManager.cargando);
+		Esperar (1);
+		GameManager.urlWebServer = url;
+		Tocar (Etiquetados ("BloqueCategoria")[0]);
+		EsperarHasta (() => Etiquetados ("CerrarError").Length == 1);
+		Assert.False (GameManager.cargando);
 	}
 
 	[Fact]
@@ -204,6 +218,8 @@ public class PruebasMenus : Escena {
 		Assert.Empty (Etiquetados ("CerrarError"));
 		Esperar (2);
 		Assert.Single (Etiquetados ("CerrarError"));
+		Assert.False (GameManager.cargando);
+		Assert.Null (Objeto ("CargandoGrande(Clone)"));
 		mudo.Stop ();
 	}
 

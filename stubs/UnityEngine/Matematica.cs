@@ -58,6 +58,7 @@ namespace UnityEngine {
 		public static float Clamp (float v, float min, float max) => v < min ? min : (v > max ? max : v);
 		public static float Lerp (float a, float b, float t) => a + (b - a) * Clamp (t, 0f, 1f);
 		public static float Round (float f) => (float)Math.Round (f, MidpointRounding.ToEven);
+		public static int CeilToInt (float f) => (int)Math.Ceiling (f);
 	}
 
 	public static class Random {

@@ -25,6 +25,7 @@ namespace UnityEngine {
 		/// <summary>Los toques y teclas del próximo cuadro (el dispositivo).</summary>
 		public static void Entrada (Touch[] toques, params KeyCode[] teclas) {
 			Input.toques = toques ?? new Touch[0];
+			Input.teclasAnteriores = Input.teclas;
 			Input.teclas = new HashSet<KeyCode> (teclas);
 		}
 

@@ -25,9 +25,12 @@ namespace UnityEngine {
 	public static class Input {
 		internal static Touch[] toques = new Touch[0];
 		internal static HashSet<KeyCode> teclas = new HashSet<KeyCode> ();
+		internal static HashSet<KeyCode> teclasAnteriores = new HashSet<KeyCode> ();
 		public static int touchCount => toques.Length;
 		public static Touch GetTouch (int i) => toques[i];
 		public static bool GetKey (KeyCode tecla) => teclas.Contains (tecla);
+		// Solo el primer cuadro en que la tecla está apretada.
+		public static bool GetKeyDown (KeyCode tecla) => teclas.Contains (tecla) && !teclasAnteriores.Contains (tecla);
 	}
 
 	public static class Screen {
