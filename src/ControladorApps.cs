@@ -89,12 +89,12 @@ public class ControladorApps : MonoBehaviour {
 
 			}else if(touch.phase == TouchPhase.Ended){
 
-				RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(touch.position), Vector3.zero);
-				float posicionUltimoTouch = Camera.main.ScreenToWorldPoint(touch.position).y;
+				Vector3 posicionUltimoTouch = Camera.main.ScreenToWorldPoint(touch.position);
+				RaycastHit2D hit = Physics2D.Raycast(posicionUltimoTouch, Vector3.zero);
 
 				// Como en ControladorCategorias: el mismo bloque y el dedo a menos de 0.5 de donde se apoyó.
 				if (hit.collider && hit.collider.gameObject == enlace && hit.collider.tag == "BloqueApp"
-				    && posicionUltimoTouch <= posicionPrimerTouch + 0.5f && posicionUltimoTouch >= posicionPrimerTouch - 0.5f) {
+				    && posicionUltimoTouch.y <= posicionPrimerTouch + 0.5f && posicionUltimoTouch.y >= posicionPrimerTouch - 0.5f) {
 					StartCoroutine(boton(hit.collider.gameObject));
 				}
 			}
