@@ -156,7 +156,7 @@ public class ControladorApps : MonoBehaviour {
 
 			appSprite.transform.parent = transform.FindChild("ContenedorBloquesApps");
 		
-			float posX = -10;
+			float posX = ControladorCamara.POSICION_APPS;
 			float posY = referenciaTop.transform.position.y - medidas.y * i;
 			
 			Vector3 nuevaPosicion = new Vector3(posX,posY, appSprite.transform.position.z);

@@ -28,7 +28,7 @@ public class ControladorBonus : MonoBehaviour {
 
 		// contador must equal a threshold exactly. Each bonus is given at most once until
 		// resetearBonus runs.
-		if(GameManager.numeroPregunta < 10){
+		if(GameManager.numeroPregunta < GameManager.PREGUNTAS_POR_RONDA){
 			if(contador == CANTIDAD_BONUS_SIMPLE && !bonusSimple){
 				bonusSimple = true;
 				mostrarBonus();

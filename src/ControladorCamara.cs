@@ -77,8 +77,7 @@ public class ControladorCamara : MonoBehaviour {
 		
 		desactivarModulos();
 		
-		// 0 is POSICION_PRESENTACION.
-		if(posicion == 0){
+		if(posicion == POSICION_PRESENTACION){
 			moduloPresentacion.SetActive(true);
 			HeaderPrincipal.unsetTexto();
 		}else if(posicion == POSICION_NIVELES){

@@ -39,7 +39,7 @@ public class ControladorCategorias : MonoBehaviour {
 
 	void Awake () {
 		
-		cargando = Instantiate(Resources.Load("CargandoGrande"),new Vector3(10f,1),Quaternion.identity) as GameObject;
+		cargando = Instantiate(Resources.Load("CargandoGrande"),new Vector3(ControladorCamara.POSICION_NIVELES,1),Quaternion.identity) as GameObject;
 		cargando.SetActive(false);
 		titulo = null;
 	}
@@ -62,7 +62,7 @@ public class ControladorCategorias : MonoBehaviour {
 
 		
 		GameObject [] categorias = GameObject.FindGameObjectsWithTag("BloqueCategoria");
-		transform.position = new Vector3(10,0,0);
+		transform.position = new Vector3(ControladorCamara.POSICION_NIVELES,0,0);
 		
 		if(categorias.Length == 0){
 			mostrarCargando();
@@ -237,7 +237,7 @@ public class ControladorCategorias : MonoBehaviour {
 				// Categories with no saved progress read as 0.
 				int porcentaje = PlayerPrefs.GetInt("porcentaje_categoria_" + categoria["id"].ToString());
 
-				if(porcentaje >= 70){
+				if(porcentaje >= GameManager.PORCENTAJE_REQUERIDO){
 					extra.GetComponent<SpriteRenderer>().sprite = extras[0];
 					fondoVariable.GetComponent<SpriteRenderer>().color = coloresPorcentaje[0];
 				}else{

@@ -57,7 +57,7 @@ public class ControladorHeader : MonoBehaviour {
 		if (GameManager.numeroPregunta != numeroPreguntaActual) {
 			// numeroPreguntaActual is never updated, so this text is rewritten every frame once
 			// the count differs from zero.
-			preguntasRealizadas.GetComponent<GUIText>().text = GameManager.numeroPregunta.ToString() + "/" + 10;
+			preguntasRealizadas.GetComponent<GUIText>().text = GameManager.numeroPregunta.ToString() + "/" + GameManager.PREGUNTAS_POR_RONDA;
 		}
 
 		// Control de tiempo para responder

@@ -202,8 +202,8 @@ public class ControladorJuego : MonoBehaviour {
 	// Permite volver a las categorías
 	private IEnumerator volverCategorias () {
 		// Returns to the categories only when the camera is at position 20.
-		if (ControladorCamara.POSICION_ACTUAL == 20) {
-			Camera.main.SendMessage ("cambiarCamara", 0);
+		if (ControladorCamara.POSICION_ACTUAL == ControladorCamara.POSICION_JUEGO) {
+			Camera.main.SendMessage ("cambiarCamara", ControladorCamara.POSICION_PRESENTACION);
 		}
 		yield return null;
 	}
@@ -234,7 +234,7 @@ public class ControladorJuego : MonoBehaviour {
 			bannerStore.GetComponent<Animation>()["moverBannerStore"].speed = 1;
 			bannerStore.GetComponent<Animation>()["moverBannerStore"].normalizedTime = 0;
 			bannerStore.GetComponent<Animation>().Play ("moverBannerStore");
-			Instantiate (Resources.Load ("Store"), new Vector3(20, 0,0),Quaternion.identity);
+			Instantiate (Resources.Load ("Store"), new Vector3(ControladorCamara.POSICION_JUEGO, 0,0),Quaternion.identity);
 			botonApretado = false;
 			// Taps stay disabled while the store is open; the store placed at x = 20 is expected
 			// to restore them.
@@ -379,7 +379,7 @@ public class ControladorJuego : MonoBehaviour {
 		yield return new WaitForSeconds (GetComponent<Animation>()["mostrarGUIJuego"].length);
 
 		// Verificamos que no se hayan terminado todas las preguntas
-		if (GameManager.numeroPregunta < 10) {
+		if (GameManager.numeroPregunta < GameManager.PREGUNTAS_POR_RONDA) {
 			// Mostramos el cartel acción
 			StartCoroutine ("mostrarCartelAccion");
 			
@@ -482,7 +482,7 @@ public class ControladorJuego : MonoBehaviour {
 		mensaje.GetComponent<Animation>().Play ("mensajeRespuesta");
 
 		// The message stays up for two seconds before both animations run backwards.
-		yield return new WaitForSeconds (2f);
+		yield return new WaitForSeconds (GameManager.DURACION_CARTEL);
 		
 		mensaje.GetComponent<Animation>()["mensajeRespuesta"].speed = -1;
 		mensaje.GetComponent<Animation>()["mensajeRespuesta"].normalizedTime = 1;
@@ -532,7 +532,7 @@ public class ControladorJuego : MonoBehaviour {
 			ControladorBonus.contador ++;
 			// Aumentando número de respuestas correctas
 			GameManager.respuestasCorrectas ++;
-			GameManager.monedas += 10;
+			GameManager.monedas += GameManager.MONEDAS_POR_PREGUNTA;
 		} else {			
 			// Reproducimos el sonido correspondiente y mostramos el bloque rojo
 			ReproducirSonido.sonido (sonidoError, transform.position);

@@ -78,11 +78,11 @@ public class ControladorPresentacion : MonoBehaviour {
 	/// StartCoroutine.
 	/// </summary>
 	void mostrarApps() {
-		Camera.main.SendMessage("cambiarCamara",-10);
+		Camera.main.SendMessage("cambiarCamara",ControladorCamara.POSICION_APPS);
 	}
 
 	IEnumerator mostrarPantallaNiveles () {
-        Camera.main.SendMessage("cambiarCamara", 10);
+        Camera.main.SendMessage("cambiarCamara", ControladorCamara.POSICION_NIVELES);
 
 		// Returning null from an IEnumerator method hands StartCoroutine a null enumerator instead
 		// of yielding.

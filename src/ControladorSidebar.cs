@@ -333,8 +333,8 @@ public class ControladorSidebar : MonoBehaviour {
 		IEnumerator itemMasJuegos (GameObject o) {
 				// Camera position 0 moves to the more-games screen and closes the menu; other
 				// positions open the store instead.
-				if ( ControladorCamara.POSICION_ACTUAL == 0 ) {
-						Camera.main.SendMessage ("cambiarCamara", -10);
+				if ( ControladorCamara.POSICION_ACTUAL == ControladorCamara.POSICION_PRESENTACION ) {
+						Camera.main.SendMessage ("cambiarCamara", ControladorCamara.POSICION_APPS);
 						switchSidebar ();
 				} else {
 						try {

@@ -54,7 +54,7 @@ public class ControladorStore : MonoBehaviour {
 		// Use this for initialization
 		void Start () {
 				botonApretado = false;
-				monedasNecesarias.text = 50.ToString ();
+				monedasNecesarias.text = GameManager.PRECIO_AYUDAS.ToString ();
 				setearSaldo ();
 		}
 		
@@ -113,15 +113,13 @@ public class ControladorStore : MonoBehaviour {
 		}
 		
 		IEnumerator canjear () {
-				// The price of 50 must stay equal to the value shown in monedasNecesarias in
-				// Start.
-				if ( GameManager.monedas >= 50 ) {
+				if ( GameManager.monedas >= GameManager.PRECIO_AYUDAS ) {
 						// Hints are added only in memory here; they are persisted by
 						// guardarAyudas.
 						GameManager.ayudas++;
 						ReproducirSonido.sonido(sonidoMonedas,transform.position);
 						StartCoroutine(mostrarMensaje("Canje realizado!"));
-						GameManager.monedas-=50;
+						GameManager.monedas-=GameManager.PRECIO_AYUDAS;
 						setearSaldo();
 				} else {
 						ReproducirSonido.sonido(sonidoError,transform.position);

@@ -47,7 +47,7 @@ public class ErrorHandler : MonoBehaviour {
 		
 		IEnumerator cerrarError () {
 				// The camera moves before the popup animation starts, so both run together.
-				Camera.main.SendMessage ("cambiarCamara", 0);
+				Camera.main.SendMessage ("cambiarCamara", ControladorCamara.POSICION_PRESENTACION);
 				GetComponent<Animation> () ["popupError"].speed = -1;
 				GetComponent<Animation> () ["popupError"].normalizedTime = 1;
 				GetComponent<Animation> ().Play ("popupError");

@@ -136,7 +136,7 @@ public class HeaderPrincipal : MonoBehaviour {
 	public void determinarNavegacion() {
 		GameObject child2 = botonNavegacion.transform.FindChild("boton").gameObject;
 		// Sprite 0 is used only on the main view (camera at 0); every other view gets sprite 1.
-		if (ControladorCamara.POSICION_ACTUAL == 0) {
+		if (ControladorCamara.POSICION_ACTUAL == ControladorCamara.POSICION_PRESENTACION) {
 			child2.GetComponent<SpriteRenderer>().sprite = imgNavegacion [0];
 		} else{
 			child2.GetComponent<SpriteRenderer>().sprite = imgNavegacion [1];
@@ -194,16 +194,16 @@ public class HeaderPrincipal : MonoBehaviour {
 		}
 
 		//Navegacion
-		if (ControladorCamara.POSICION_ACTUAL == 10) {
+		if (ControladorCamara.POSICION_ACTUAL == ControladorCamara.POSICION_NIVELES) {
 			if (!GameManager.cargando) {
-				Camera.main.SendMessage ("cambiarCamara", 0);
+				Camera.main.SendMessage ("cambiarCamara", ControladorCamara.POSICION_PRESENTACION);
 			}
-		} else if (ControladorCamara.POSICION_ACTUAL == 0) {
+		} else if (ControladorCamara.POSICION_ACTUAL == ControladorCamara.POSICION_PRESENTACION) {
 			Application.Quit();
-		} else if (ControladorCamara.POSICION_ACTUAL == -10) { //son apps
-			Camera.main.SendMessage("cambiarCamara",0);	
+		} else if (ControladorCamara.POSICION_ACTUAL == ControladorCamara.POSICION_APPS) {
+			Camera.main.SendMessage("cambiarCamara",ControladorCamara.POSICION_PRESENTACION);	
 			moduloApps.GetComponent<ControladorApps>().salir();	
-		} else if (ControladorCamara.POSICION_ACTUAL == 20) { //son categorias
+		} else if (ControladorCamara.POSICION_ACTUAL == ControladorCamara.POSICION_JUEGO) {
 			moduloJuego.SendMessage("mostrarPopupSalir");
 		}
 

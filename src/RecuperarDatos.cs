@@ -56,7 +56,7 @@ public class RecuperarDatos : MonoBehaviour {
 	}
 
 	IEnumerator getCategorias () {
-		cargandoObjeto = Instantiate (Resources.Load ("CargandoGrande"), new Vector3 (10,0,0), Quaternion.identity) as GameObject;
+		cargandoObjeto = Instantiate (Resources.Load ("CargandoGrande"), new Vector3 (ControladorCamara.POSICION_NIVELES,0,0), Quaternion.identity) as GameObject;
 		GameManager.cargando = true;
 		
 		print ("Obteniendo categorias");
@@ -162,7 +162,7 @@ public class RecuperarDatos : MonoBehaviour {
 	IEnumerator getApps() {
 		// Apps and thumbnails are fetched once; later calls do nothing while the list is cached.
 		if (apps == null) {
-			cargandoObjeto = Instantiate (Resources.Load ("CargandoGrande"), new Vector3 (-10,0,0), Quaternion.identity) as GameObject;
+			cargandoObjeto = Instantiate (Resources.Load ("CargandoGrande"), new Vector3 (ControladorCamara.POSICION_APPS,0,0), Quaternion.identity) as GameObject;
 			GameManager.cargando = true;
 			
 			print ("Obteniendo Apps");
