@@ -37,8 +37,7 @@ public class ControladorHeader : MonoBehaviour {
 			numeroPreguntaActual = 0;
 		
 			// Inicializamos el puntaje
-			GameObject o = puntaje;
-			textoPuntaje = o.GetComponent<GUIText>();
+			textoPuntaje = puntaje.GetComponent<GUIText>();
 			textoPuntaje.text = GameManager.puntaje.ToString() + " pts";
 
 			// Obtenemos el valor de contador actual de la pregunta
@@ -81,8 +80,6 @@ public class ControladorHeader : MonoBehaviour {
 
 	// Resetear contador a vacío
 	public void resetearContador () {
-		GameObject o = contador;
-		GUIText t = o.GetComponent<GUIText>();
-		t.text = string.Empty;
+		contador.GetComponent<GUIText>().text = string.Empty;
 	}
 }

@@ -635,11 +635,9 @@ public class ControladorJuego : MonoBehaviour {
 			o.GetComponent<GUIText>().text = opcion;
 
 			// Ajustando tamaño según la pantalla
-			float t = 40f;
 			// Font size scales with screen width, 40 at 800 pixels wide; at 1080 pixels, 1080 * 40
 			// / 800 = 54.
-			int size = ((int) (Screen.width*t))/800;
-			o.GetComponent<GUIText>().fontSize = (int) Mathf.Round (size);
+			o.GetComponent<GUIText>().fontSize = Screen.width*40/800;
 
 			i++;
 		}

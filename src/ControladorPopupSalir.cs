@@ -23,7 +23,7 @@ public class ControladorPopupSalir : MonoBehaviour
 				if (GameManager.jugando) {
 						// The dark backdrop is created only during play, so the close step must
 						// check it for null.
-						fondoNegro = Instantiate ((GameObject)Resources.Load ("fondoNegro")) as GameObject;
+						fondoNegro = Instantiate (Resources.Load ("fondoNegro")) as GameObject;
 				}
 				
 				moduloJuego.SendMessage ("ocultarTextoRespuestas");

@@ -44,7 +44,7 @@ public class ControladorSettings : MonoBehaviour {
 
 					yield return new WaitForSeconds(o.GetComponent<Animation>()["boton"].length*Time.timeScale);
 
-					pantallaSettings=Instantiate((GameObject)Resources.Load("Pausa")) as GameObject;
+					pantallaSettings=Instantiate(Resources.Load("Pausa")) as GameObject;
 				} else {
 					print ("error");
 				}

@@ -76,7 +76,7 @@ public class ControladorSidebar : MonoBehaviour {
 				try {
 						StartCoroutine (funcionBoton,o);
 				} catch (UnityException excp) {
-						print (excp.Message.ToString ());
+						print (excp.Message);
 				}
 				botonApretado = false;
 		}
@@ -121,7 +121,7 @@ public class ControladorSidebar : MonoBehaviour {
 						// value.
 						if ( fondo.transform.localPosition.x <= limiteIzq ) {
 								mostrar = true;
-								fondoNegro = Instantiate((GameObject)Resources.Load("fondoNegro")) as GameObject;
+								fondoNegro = Instantiate(Resources.Load("fondoNegro")) as GameObject;
 								// Doubles the backdrop fade speed so it keeps pace with the slide.
 								fondoNegro.GetComponent<Animation>()["fondoNegro"].speed *=2;					
 								print ("mostrarSidebar");
@@ -194,7 +194,7 @@ public class ControladorSidebar : MonoBehaviour {
 						// The loop uses the array only for its length of 4; each slot is filled by
 						// index.
 						foreach (GameObject item in items) {
-							items [c] = Instantiate ((GameObject)Resources.Load ("ItemSidebar")) as GameObject;
+							items [c] = Instantiate (Resources.Load ("ItemSidebar")) as GameObject;
 							c++;
 						}
 				}

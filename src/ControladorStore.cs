@@ -31,11 +31,11 @@ public class ControladorStore : MonoBehaviour {
 				textoTienda.GetComponent<Renderer>().sortingLayerName = "SuperGUI";
 				textoTienda.GetComponent<Renderer>().sortingOrder = 1;
 				
-				saldoDisponible.GetComponent<TextMesh>().GetComponent<Renderer>().sortingLayerName = "SuperGUI";
-				saldoDisponible.GetComponent<TextMesh>().GetComponent<Renderer>().sortingOrder = 1;
+				saldoDisponible.GetComponent<Renderer>().sortingLayerName = "SuperGUI";
+				saldoDisponible.GetComponent<Renderer>().sortingOrder = 1;
 
-				mensaje.GetComponent<TextMesh>().GetComponent<Renderer>().sortingLayerName = "SuperGUI";
-				mensaje.GetComponent<TextMesh>().GetComponent<Renderer>().sortingOrder = 1;
+				mensaje.GetComponent<Renderer>().sortingLayerName = "SuperGUI";
+				mensaje.GetComponent<Renderer>().sortingOrder = 1;
 
 				monedasNecesarias.GetComponent<Renderer>().sortingLayerName = "SuperGUI";
 				monedasNecesarias.GetComponent<Renderer>().sortingOrder = 3;

@@ -24,10 +24,10 @@ public class FondoNegro : MonoBehaviour {
 		float width = GetComponent<Renderer>().bounds.size.x;
 		float heigth    = GetComponent<Renderer>().bounds.size.y;
 		
-		float worldScreenHeight = (float)(Camera.main.orthographicSize * 2.0); //Tamaño de la camara en unidades
+		float worldScreenHeight = Camera.main.orthographicSize * 2f; //Tamaño de la camara en unidades
 		// World width follows the screen aspect, e.g. height 10 units on 1280x720 gives 10 / 720 *
 		// 1280 ≈ 17.8 units.
-		float worldScreenWidth = (float)(worldScreenHeight / Screen.height * Screen.width);
+		float worldScreenWidth = worldScreenHeight / Screen.height * Screen.width;
 		
 		transform.localScale = new Vector3( worldScreenWidth / width, worldScreenHeight / heigth, 1);
 

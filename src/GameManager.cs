@@ -84,9 +84,7 @@ public class GameManager : MonoBehaviour {
 		// scaling.
 		GUIText[] objetos = GameObject.FindObjectsOfType <GUIText> ();
 		foreach (GUIText objeto in objetos){
-			var fontSize = objeto.fontSize;
-			var adjustedSize = (Screen.width * fontSize / 800);
-			objeto.fontSize = adjustedSize;
+			objeto.fontSize = Screen.width * objeto.fontSize / 800;
 		}
 	}
 }

@@ -36,10 +36,9 @@ public class HeaderPrincipal : MonoBehaviour {
 		fondo.transform.localScale = new Vector3(1f,fondo.transform.localScale.y,1f);
 		
 		float width = fondo.GetComponent<Renderer>().bounds.size.x;
-		float heigth    = fondo.GetComponent<Renderer>().bounds.size.y;
 
-		float worldScreenHeight = (float)(Camera.main.orthographicSize * 2.0); //Tamaño de la camara en unidades
-		float worldScreenWidth = (float)(worldScreenHeight / Screen.height * Screen.width);
+		float worldScreenHeight = Camera.main.orthographicSize * 2f; //Tamaño de la camara en unidades
+		float worldScreenWidth = worldScreenHeight / Screen.height * Screen.width;
 
 		// Height scale that makes the rendered height equal altoHeader world units.
 		float adjustedHeigth = altoHeader*fondo.transform.localScale.y / fondo.GetComponent<Renderer>().bounds.size.y;

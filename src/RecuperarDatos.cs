@@ -197,8 +197,7 @@ public class RecuperarDatos : MonoBehaviour {
 						} else {
 							print ("Imagen cargada con exito");
 							
-							Texture2D t = www.texture;
-							thumbsApps[i] = t;
+							thumbsApps[i] = www.texture;
 						}
 					} else {
 						thumbsApps[i] = null;

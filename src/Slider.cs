@@ -17,8 +17,8 @@ public class Slider : MonoBehaviour {
 		//para que setee el tamaño de la imagen cuando la escala sea 1
 		sizeImg = img.GetComponent<SpriteRenderer>().bounds.size;
 		
-		float heightCamera = (float)(Camera.main.orthographicSize * 2.0);
-		float widthCamera = (float)(heightCamera / Screen.height * Screen.width);
+		float heightCamera = Camera.main.orthographicSize * 2f;
+		float widthCamera = heightCamera / Screen.height * Screen.width;
 		posicionCamara [0] = -widthCamera / 2;
 		posicionCamara [1] = widthCamera / 2;
 

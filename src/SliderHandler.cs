@@ -11,8 +11,8 @@ public class SliderHandler : MonoBehaviour {
 		transform.position = new Vector3(transform.position.x - velocidad * Time.deltaTime, transform.position.y, transform.position.z);
 
 		//el borde izquierdo de la camara, calculado como en Slider
-		float heightCamera = (float)(Camera.main.orthographicSize * 2.0);
-		float widthCamera = (float)(heightCamera / Screen.height * Screen.width);
+		float heightCamera = Camera.main.orthographicSize * 2f;
+		float widthCamera = heightCamera / Screen.height * Screen.width;
 		if (GetComponent<SpriteRenderer>().bounds.max.x < -widthCamera / 2) {
 			Destroy (gameObject);
 		}
