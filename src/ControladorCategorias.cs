@@ -30,7 +30,7 @@ public class ControladorCategorias : MonoBehaviour {
 	float posicionPrimerTouch;
 	float ultimoToque;
 	float posicionContenedorCategorias;
-	float velocidadBloqueApps;
+	float velocidadBloqueCategorias;
 	float ultimaPosicion;
 
 	GameObject fondoNegro;
@@ -109,7 +109,7 @@ public class ControladorCategorias : MonoBehaviour {
 				if(contenedorMovible.transform.position.y >= bottomY && contenedorMovible.transform.position.y <= topY){
 					newY = Mathf.Clamp(posicionContenedorCategorias + diferencia, bottomY, topY);
 					contenedorMovible.transform.position = new Vector3(contenedorMovible.transform.position.x,newY, contenedorMovible.transform.position.z);	
-					velocidadBloqueApps = ultimaPosicion - contenedorMovible.transform.position.y;
+					velocidadBloqueCategorias = ultimaPosicion - contenedorMovible.transform.position.y;
 				}
 
 			}else if(touch.phase == TouchPhase.Ended){
@@ -120,12 +120,12 @@ public class ControladorCategorias : MonoBehaviour {
 				if(hit.collider) {
 
 					//obtengo la posicion en Y de ambos toques: primero y ultimo
-					Vector3 posicionPrimerToqueEnY = Camera.main.ScreenToWorldPoint(touch.position);
-					Vector3 posicionSegundoToqueEnY = Camera.main.ScreenToWorldPoint(posTemp);
+					Vector3 posicionUltimoToqueEnY = Camera.main.ScreenToWorldPoint(touch.position);
+					Vector3 posicionPrimerToqueEnY = Camera.main.ScreenToWorldPoint(posTemp);
 
 					//calculo si la diferencia entre los toques esta dentro de un rango de error del 0.5f
-					if(posicionPrimerToqueEnY.y <= posicionSegundoToqueEnY.y + 0.5f 
-					   && posicionPrimerToqueEnY.y >= posicionSegundoToqueEnY.y - 0.5f){
+					if(posicionUltimoToqueEnY.y <= posicionPrimerToqueEnY.y + 0.5f 
+					   && posicionUltimoToqueEnY.y >= posicionPrimerToqueEnY.y - 0.5f){
 						posicionesIguales = true;
 					}
 
@@ -136,20 +136,20 @@ public class ControladorCategorias : MonoBehaviour {
 				}
 			}
 
-		}else if(velocidadBloqueApps != 0){
+		}else if(velocidadBloqueCategorias != 0){
 			
-			velocidadBloqueApps = Mathf.Clamp(velocidadBloqueApps, -0.6f,0.6f);
+			velocidadBloqueCategorias = Mathf.Clamp(velocidadBloqueCategorias, -0.6f,0.6f);
 			
-			if(velocidadBloqueApps > 0){
-				velocidadBloqueApps = velocidadBloqueApps - 0.4f * Time.deltaTime;
-				velocidadBloqueApps = Mathf.Clamp(velocidadBloqueApps, 0, 100);
-			}else if(velocidadBloqueApps < 0){
-				velocidadBloqueApps = velocidadBloqueApps + 0.4f * Time.deltaTime;
-				velocidadBloqueApps = Mathf.Clamp(velocidadBloqueApps, -100, 0);
+			if(velocidadBloqueCategorias > 0){
+				velocidadBloqueCategorias = velocidadBloqueCategorias - 0.4f * Time.deltaTime;
+				velocidadBloqueCategorias = Mathf.Clamp(velocidadBloqueCategorias, 0, 100);
+			}else if(velocidadBloqueCategorias < 0){
+				velocidadBloqueCategorias = velocidadBloqueCategorias + 0.4f * Time.deltaTime;
+				velocidadBloqueCategorias = Mathf.Clamp(velocidadBloqueCategorias, -100, 0);
 			}
 
 			if(contenedorMovible.transform.position.y >= bottomY && contenedorMovible.transform.position.y <= topY){
-				newY = Mathf.Clamp(contenedorMovible.transform.position.y - velocidadBloqueApps, bottomY, topY);
+				newY = Mathf.Clamp(contenedorMovible.transform.position.y - velocidadBloqueCategorias, bottomY, topY);
 				contenedorMovible.transform.position = new Vector3(contenedorMovible.transform.position.x,newY, contenedorMovible.transform.position.z);
 			}
 		}

@@ -11,7 +11,7 @@ public class ControladorStore : MonoBehaviour {
 	public AudioClip sonidoError;
 	
 	bool botonApretado;
-	GameObject botonCanjear;
+	GameObject botonPresionado;
 	GameObject saldoDisponible;
 	GameObject mensaje;
 	public TextMesh monedasNecesarias;
@@ -93,8 +93,7 @@ public class ControladorStore : MonoBehaviour {
 
 		
 		IEnumerator boton (GameObject o, string funcion) {
-				// Stores whichever button was pressed, including the close button.
-				botonCanjear=o;
+				botonPresionado=o;
 		
 				botonApretado = true;
 
