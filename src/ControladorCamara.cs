@@ -98,5 +98,5 @@ public class ControladorCamara : MonoBehaviour {
 		moduloApps.SetActive(false);
 	}
 
-	public static int POSICION_ACTUAL = 0;
+	public static int POSICION_ACTUAL = POSICION_PRESENTACION;
 }
